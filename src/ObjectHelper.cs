@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 public static  class ObjectHelper
@@ -31,5 +32,38 @@ public static  class ObjectHelper
         {
             return JsonUtility.FromJson<T>(jsonStr);
         }
+    }
+
+    public static int ToInt(this string str)
+    {
+        return int.Parse(str);
+    }
+
+    /// <summary>
+    /// A random element by UnityEngine.Random; default when the list is empty.
+    /// </summary>
+    public static T GetRandom<T>(this List<T> list)
+    {
+        return list.Count == 0 ? default(T) : list[Random.Range(0, list.Count)];
+    }
+
+    /// <summary>
+    /// The value of key; default when it is absent.
+    /// </summary>
+    public static V TryGet<K, V>(this Dictionary<K, V> dict, K key)
+    {
+        V value;
+        dict.TryGetValue(key, out value);
+        return value;
+    }
+
+    public static RectTransform GetRectTransform(this Component component)
+    {
+        return component.transform as RectTransform;
+    }
+
+    public static RectTransform GetRectTransform(this GameObject obj)
+    {
+        return obj.transform as RectTransform;
     }
 }

@@ -1,0 +1,89 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using DG.Tweening;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class LibraryTests
+{
+    public class Saved
+    {
+        public int level;
+        public string name;
+    }
+
+    [Fact]
+    public void GlobalReadsItemsGuestsAndLevels()
+    {
+        typeof(SimpleModel<Global>).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        Global global = Global.Instance;
+
+        Assert.Equal(12, global.itemDataDict.Count);
+        Assert.Equal(300, global.itemDataDict["3"].money);
+        Assert.Equal("3", global.itemDataDict["3"].sprite.name);
+        Assert.Equal(global.itemDataDict.Keys, global.guestDataDict[0].真的喜欢ID);
+        Assert.Equal(new[] { "1", "2", "3" }, global.guestDataDict[1].真的喜欢ID);
+        Assert.Equal(new[] { "1", "2" }, global.guestDataDict[1].历史购物ID);
+        Assert.Null(global.guestDataDict[3].历史购物ID);
+        Assert.Empty(global.guestDataDict[9].历史购物ID);
+        Assert.Equal(2, global.guestDataDict[4].diff);
+        LevelData level = global.levelDataDict[3];
+        Assert.Equal((2, 0, 15, "12", "12"), (level.like, level.unlike, level.score, level.diff, level.result));
+    }
+
+    [Fact]
+    public void CsvReaderDropsShortRowsAndSkipsRowsWithoutKey()
+    {
+        string dataPath = Application.dataPath;
+        Application.dataPath = Directory.CreateTempSubdirectory().FullName;
+        try
+        {
+            File.WriteAllText(Application.dataPath + "/T.csv", "Id,Name\r\n1,a\r\n2\r\n,b\r\n\r\n3,c,extra\r\n");
+            List<Dictionary<string, string>> rows = MyTools.ReadLocalCsv("T");
+            Assert.Equal(new[] { "1", "3" }, rows.ConvertAll(r => r["Id"]));
+            Assert.Equal("c", rows[1]["Name"]);
+            Assert.Equal(new[] { "Id,Name", "1,a", "2", ",b", "3,c,extra" }, MyTools.ReadLinesCsv("T"));
+            Assert.Equal(new[] { "1", "a" }, MyTools.SplitString("1,a", ','));
+            Assert.Empty(MyTools.ReadLocalCsv("Missing"));
+            Assert.Empty(MyTools.ReadLinesCsv("Missing"));
+        }
+        finally
+        {
+            Application.dataPath = dataPath;
+        }
+    }
+
+    [Fact]
+    public void JsonHelpersRoundTripAndPassNullAndEmpty()
+    {
+        Saved saved = new Saved { level = 3, name = "小李" }.JsonSerialize().JsonDeserialize<Saved>();
+        Assert.Equal((3, "小李"), (saved.level, saved.name));
+        Assert.Null(((Saved)null).JsonSerialize());
+        Assert.Null("".JsonDeserialize<Saved>());
+        Assert.Equal(0, ((string)null).JsonDeserialize<int>());
+    }
+
+    [Fact]
+    public void ScriptsTypesAndGuestData()
+    {
+        List<EventScripts> scripts = MyTools.ParseScript("ChangeDialog(3, 4)");
+        Assert.Equal("ChangeDialog", scripts[0].functionName);
+        Assert.Equal(new[] { "3", "4" }, scripts[0].parameter);
+
+        Component star = new GameObject("Star").AddComponent<Star>();
+        Assert.True(star.IsSameOrSubclassOf<PoolObject>());
+        Assert.False(star.IsSameOrSubclassOf<GuestButton>());
+
+        GuestData data = new GuestData { id = 4, type = "工人", 真的喜欢ID = new List<string> { "2" } };
+        GuestData copy = new GuestData(data);
+        copy.真的喜欢ID.Add("5");
+        Assert.Equal(4, copy.id);
+        Assert.Equal(new[] { "2" }, data.真的喜欢ID);
+        Assert.True(copy.HasLike("5"));
+        Assert.False(data.HasLike("5"));
+        Assert.True(new GuestData { 真的喜欢ID = null }.HasLike("7"));
+    }
+}
