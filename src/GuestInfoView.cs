@@ -200,7 +200,9 @@ public class GuestInfoView : MonoBehaviour
 
 	public void GameOver()
 	{
-		
+		int score = Math.Max(SimpleModel<Global>.Instance.gameData.score, UnityEngine.PlayerPrefs.GetInt("Score"));
+		UnityEngine.PlayerPrefs.SetInt("Score", score);
+		历史最高.text = "我的历史最高:" + score.ToString() + "分";
 	}
 	
 	public void Push()
