@@ -22,12 +22,13 @@ public class GuestData
 	
 	/// <summary>
 	/// Copy constructor; the three id lists are copied so edits to a copy never touch the config
-	/// entry. Type is not copied.
+	/// entry.
 	/// </summary>
 	public GuestData(GuestData data)
 	{
 		this.id = data.id;
 		this.个人签名 = data.个人签名;
+		this.type = data.type;
 		this.姓名 = data.姓名;
 		this.性别 = data.性别;
 		this.diff = data.diff;

@@ -107,8 +107,7 @@ public class GuestInfoView : MonoBehaviour
 		Message.Main.AddListener("PlayAnim", (object parm) => 
 		{
 			int count = (int)parm;
-			// Spawns count plus one animations since the bound is inclusive.
-			for(int i = 0;i <= count;i++)
+			for(int i = 0;i < count;i++)
 			{
 				SimpleModel<ResourceManager>.Instance.Spawn<SettleAnimation>("SettleAnim");
 			}
@@ -138,9 +137,8 @@ public class GuestInfoView : MonoBehaviour
 				break;
 			}
 		}
-		// This drops the history of the selected guest, which is the removed one when called from
-		// Push.
-		移动历史.Remove(this.id);
+		// The removed guest's move history goes with it.
+		移动历史.Remove(id);
 		ResortButton();
         // Clearing the id lets ResetId pick the first remaining guest.
         this.id = -1;
@@ -426,7 +424,7 @@ public class GuestInfoView : MonoBehaviour
 		// With no picks the guest leaves without score and a new one follows at once.
 		if(max == -1)
         {
-			行为结算action(max);
+			行为结算action(0);
             return;
         }
 
@@ -548,20 +546,20 @@ public class GuestInfoView : MonoBehaviour
 		int level = new List<char>(SimpleModel<Global>.Instance.levelDataDict[SimpleModel<Global>.Instance.gameData.level].diff.ToCharArray()).GetRandom().ToString().ToInt();
 		List<int> list = new List<int>(SimpleModel<Global>.Instance.guestDataDict.Keys);
 			
+		for(int i = 0;i < guestButtonList.Count;i++)
+		{
+			list.Remove(guestButtonList[i].info.data.id);
+		}
+
 		GuestData data;
-		// About a 6% chance (0 to 5 of 100) to use guest 0 regardless of difficulty.
-		if(UnityEngine.Random.Range(0, 100) <= 5)
+		// About a 6% chance (0 to 5 of 100) to use guest 0 regardless of difficulty, unless queued.
+		if(UnityEngine.Random.Range(0, 100) <= 5 && list.Contains(0))
 		{
 			//默认玩家
 			data = SimpleModel<Global>.Instance.guestDataDict[0];
 		}
 		else
 		{
-			for(int i = 0;i < guestButtonList.Count;i++)
-			{
-				list.Remove(guestButtonList[i].info.data.id);
-			}
-			
 			Dictionary<int, List<GuestData>> tempDict = new Dictionary<int, List<GuestData>>();
 			foreach (var item in SimpleModel<Global>.Instance.guestDataDict.Values)
 			{
@@ -570,7 +568,7 @@ public class GuestInfoView : MonoBehaviour
 					tempDict.Add(item.diff, new List<GuestData>());
 				}
 	
-				if (SimpleModel<Global>.Instance.gameData.alreadyRandom != item.id)
+				if (SimpleModel<Global>.Instance.gameData.alreadyRandom != item.id && list.Contains(item.id))
 				{
 					tempDict[item.diff].Add(item);
 	            }
@@ -581,8 +579,7 @@ public class GuestInfoView : MonoBehaviour
 				Debug.LogError("没有这个难度");
 			}
 
-			// The pool for the chosen difficulty skips only the previous guest, so queued guests
-			// can appear again.
+			// The pool for the chosen difficulty skips the previous guest and the queued ones.
 			data = tempDict[level].GetRandom();
 		}
 

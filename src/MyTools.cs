@@ -186,11 +186,11 @@ public class MyTools
             int indexRight = script.IndexOf(")");
             int paramsLength = indexRight - indexLeft - 1;
             // Text before the first "(" is the name, and each pass removes everything up to the
-            // first ")".
+            // first ")" and the separators after it.
             string func = script.Substring(0, indexLeft);
             string param = script.Substring(indexLeft + 1, paramsLength);
 
-            script = script.Remove(0, indexRight + 1);
+            script = script.Remove(0, indexRight + 1).TrimStart(c);
 
             EventScripts es = new EventScripts();
 

@@ -14,14 +14,18 @@ public class Star : PoolObject
         base.Init();
         rect = this.GetRectTransform();
 
-        // Listeners are added in Init; on "Fly" each star waits a random 0 to 0.3 s, so arrivals
-        // are staggered.
+        // Listeners are added in Init; on "Fly" each spawned star waits a random 0 to 0.3 s, so
+        // arrivals are staggered. A star back in the pool does not fly.
         Message.Main.AddListener("GameOver", (object parm) =>
         {
             ResourceManager.Instance.Despawn(this);
         });
         Message.Main.AddListener("Fly", (object parm) =>
         {
+            if (!gameObject.activeSelf)
+            {
+                return;
+            }
             GameManager.Instance.WaitFor(Random.Range(0f, 0.3f),()=> {
                 tw=rect.transform.DOMove(target.position, 0.5f).SetEase(Ease.InBack).OnComplete(()=> {
                     // A point is added only when the tween completes; a tween killed in OnDespawn

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -82,6 +83,12 @@ public class GameTests
         Assert.Equal(new[] { first, null, null }, Guest.猜你喜欢ID);
         Assert.Equal(fourth, Data.当前备选商品列表[3]);
         Assert.Equal(fourth, Shown("GuestInfo/备选栏/3"));
+
+        // Another guest leaving keeps this guest's moves.
+        Message.Broadcast("AddGuest", new GuestInfo { data = new GuestData { id = 99, 姓名 = "乙" } });
+        view.RemoveGuest(99);
+        SceneHost.Click("猜你喜欢/0");
+        Assert.Equal(first, Data.当前备选商品列表[0]);
     }
 
     [Fact]
@@ -105,6 +112,22 @@ public class GameTests
         Assert.Equal(3, Data.score);
         Assert.Equal("分数:3", Shown("PlayerInfo/Root/Image/分数"));
         Assert.NotSame(guest, Assert.Single(view.guestButtonList).info);
+
+        // One buy: only the star it earns flies, not the pooled ones.
+        Guest.money = 10000;
+        Guest.猜你喜欢ID[0] = Guest.data.真的喜欢ID[0];
+        view.Redraw();
+        SceneHost.Click("提交按钮");
+        SceneHost.Wait(2);
+        Assert.Equal(4, Data.score);
+
+        // No picks: the next guest comes, with no score and no game over.
+        guest = Guest;
+        SceneHost.Click("提交按钮");
+        SceneHost.Wait(1);
+        Assert.NotSame(guest, Assert.Single(view.guestButtonList).info);
+        Assert.Equal(4, Data.score);
+        Assert.StartsWith("时间:", Shown("PlayerInfo/Root/时间"));
     }
 
     [Fact]
@@ -154,14 +177,23 @@ public class GameTests
     [Fact]
     public void SwitchGuestSelectsTheClickedGuest()
     {
-        foreach (int id in new[] { 1, 2 })
+        foreach (int id in new[] { 0, 1, 2 })
         {
-            Message.Broadcast("AddGuest", new GuestInfo { data = new GuestData(Global.Instance.guestDataDict[id]) { 姓名 = "客" + id }, money = 100 });
+            Message.Broadcast("AddGuest", new GuestInfo { data = new GuestData(Global.Instance.guestDataDict[id]) { 姓名 = "客" + id, 历史购物ID = new List<string>() } });
         }
-        SceneHost.Click("GuestButton/Image", 1);
+        SceneHost.Click("GuestButton/Image", 2);
         Assert.Equal("客2", Shown("GuestInfo/用户界面/姓名"));
         Assert.False(view.guestButtonList[0].选择框.gameObject.activeSelf);
-        Assert.True(view.guestButtonList[1].选择框.gameObject.activeSelf);
+        Assert.True(view.guestButtonList[2].选择框.gameObject.activeSelf);
+
+        // Level 1 draws guest 0 or one of Diff 1 (1, 2, 3): never a queued one.
+        for (int i = 0; i < 60; i++)
+        {
+            Data.alreadyRandom = -1;
+            view.RandomGuestInfo();
+            Assert.Equal(3, view.guestButtonList[3].info.data.id);
+            view.RemoveGuest(3);
+        }
     }
 
     [Fact]
@@ -175,10 +207,10 @@ public class GameTests
     }
 
     [Fact]
-    public void PlayAnimSpawnsSettleAnimationsFromThePool()
+    public void PlayAnimSpawnsThatManySettleAnimations()
     {
         Message.Broadcast("PlayAnim", 2);
-        Assert.Contains(Host.All(), go => go.name == "SettleAnim" && go.activeInHierarchy && go.transform.parent.gameObject.name == "Canvas");
+        Assert.Equal(2, Host.All().Count(go => go.name == "SettleAnim" && go.activeInHierarchy && go.transform.parent.gameObject.name == "Canvas"));
     }
 
     [Fact]

@@ -69,9 +69,11 @@ public class LibraryTests
     [Fact]
     public void ScriptsTypesAndGuestData()
     {
-        List<EventScripts> scripts = MyTools.ParseScript("ChangeDialog(3, 4)");
-        Assert.Equal("ChangeDialog", scripts[0].functionName);
-        Assert.Equal(new[] { "3", "4" }, scripts[0].parameter);
+        List<EventScripts> scripts = MyTools.ParseScript("ChangeDialog(3),Func(5, 2.0),Func(),");
+        Assert.Equal(new[] { "ChangeDialog", "Func", "Func" }, scripts.ConvertAll(s => s.functionName));
+        Assert.Equal(new[] { "3" }, scripts[0].parameter);
+        Assert.Equal(new[] { "5", "2.0" }, scripts[1].parameter);
+        Assert.Equal(new[] { "" }, scripts[2].parameter);
 
         Component star = new GameObject("Star").AddComponent<Star>();
         Assert.True(star.IsSameOrSubclassOf<PoolObject>());
@@ -80,7 +82,7 @@ public class LibraryTests
         GuestData data = new GuestData { id = 4, type = "工人", 真的喜欢ID = new List<string> { "2" } };
         GuestData copy = new GuestData(data);
         copy.真的喜欢ID.Add("5");
-        Assert.Equal(4, copy.id);
+        Assert.Equal((4, "工人"), (copy.id, copy.type));
         Assert.Equal(new[] { "2" }, data.真的喜欢ID);
         Assert.True(copy.HasLike("5"));
         Assert.False(data.HasLike("5"));
