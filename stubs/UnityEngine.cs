@@ -75,7 +75,7 @@ namespace UnityEngine
                             f.SetValue(cc, Map(f.GetValue(c)));
                     }
                 }
-                if (node != original) ((GameObject)map[node]).transform.SetParent(((GameObject)map[node.transform.parent.gameObject]).transform);
+                if (node != original) ((Transform)map[node.transform]).SetParent((Transform)map[node.transform.parent]);
             }
             foreach (GameObject node in nodes) ((GameObject)map[node]).active = node.active;
             GameObject clone = (GameObject)map[original];
