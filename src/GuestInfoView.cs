@@ -243,6 +243,10 @@ public class GuestInfoView : MonoBehaviour
 	public void 测试()
 	{
 		GuestButton button = GetInfo();
+		if(button == null)
+		{
+			return;
+		}
 
 		for(int i = 0;i < SimpleModel<Global>.Instance.gameData.当前备选商品列表.Length;i++)
 		{
@@ -728,6 +732,7 @@ public class GuestInfoView : MonoBehaviour
 		if(list.Count != SimpleModel<Global>.Instance.gameData.当前备选商品列表.Length)
 		{
 			List<string> itemGroup2 = new List<string>(SimpleModel<Global>.Instance.itemDataDict.Keys);	//道具组
+			num = list.Count;
 
 			for (int i = 0; i < SimpleModel<Global>.Instance.gameData.当前备选商品列表.Length - num; i++)
 			{

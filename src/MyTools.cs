@@ -28,8 +28,8 @@ public class MyTools
         }
 
         FileStream fileStream = File.Open(path, FileMode.Open);
-        byte[] bytes_file = new byte[1024 * 80];
-        int count = fileStream.Read(bytes_file, 0, bytes_file.Length);
+        byte[] bytes_file = new byte[fileStream.Length];
+        int count = fileStream.ReadAtLeast(bytes_file, bytes_file.Length, false);
         // Only the count bytes actually read are decoded, so the unused tail of the buffer adds no
         // characters.
         string txtStr = Encoding.UTF8.GetString(bytes_file, 0, count);
@@ -172,9 +172,12 @@ public class MyTools
         {
             return scripts;
         }
-        if (script.IndexOf("{")!=-1|| script.IndexOf("}") != -1)
+        if (script.IndexOf("{")!=-1)
         {
             script=script.Remove(script.IndexOf("{"), 1);
+        }
+        if (script.IndexOf("}") != -1)
+        {
             script = script.Remove(script.IndexOf("}"), 1);
         }
         //去除换行符和tab
@@ -222,8 +225,8 @@ public class MyTools
         }
 
         FileStream fileStream = File.Open(path, FileMode.Open);
-        byte[] bytes_file = new byte[1024 * 80];
-        int count = fileStream.Read(bytes_file, 0, bytes_file.Length);
+        byte[] bytes_file = new byte[fileStream.Length];
+        int count = fileStream.ReadAtLeast(bytes_file, bytes_file.Length, false);
         string txtStr = Encoding.UTF8.GetString(bytes_file, 0, count);
         fileStream.Close();
         strs = ReadCsvLine(filepath, txtStr);

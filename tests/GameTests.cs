@@ -65,6 +65,15 @@ public class GameTests
         Assert.Equal("第1关", Shown("PlayerInfo/Root/关卡"));
         Assert.Equal("时间:30", Shown("PlayerInfo/Root/时间"));
         Assert.Null(Shown("GuestInfo/游戏开始按钮"));
+
+        // Four fillers left for six slots: the rest come from all items, the history stays offered.
+        guest.data.真的喜欢ID = new List<string> { "1", "2", "3", "4", "5", "6", "7", "8" };
+        guest.data.历史购物ID = new List<string> { "1", "2" };
+        for (int i = 0; i < 10; i++)
+        {
+            view.FillItem();
+            Assert.Subset(Data.当前备选商品列表.ToHashSet(), new HashSet<string> { "1", "2", "9", "10", "11", "12" });
+        }
     }
 
     [Fact]

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using DG.Tweening;
 using UnityEngine;
@@ -49,6 +50,11 @@ public class LibraryTests
             Assert.Equal(new[] { "1", "a" }, MyTools.SplitString("1,a", ','));
             Assert.Empty(MyTools.ReadLocalCsv("Missing"));
             Assert.Empty(MyTools.ReadLinesCsv("Missing"));
+
+            // A file past 80 KB is read whole.
+            File.WriteAllText(Application.dataPath + "/Big.csv", "Id,Name\r\n" + string.Concat(Enumerable.Repeat("1,abcdefgh\r\n", 10000)) + "2,z\r\n");
+            Assert.Equal("2", MyTools.ReadLocalCsv("Big")[10000]["Id"]);
+            Assert.Equal(10002, MyTools.ReadLinesCsv("Big").Length);
         }
         finally
         {
@@ -74,6 +80,7 @@ public class LibraryTests
         Assert.Equal(new[] { "3" }, scripts[0].parameter);
         Assert.Equal(new[] { "5", "2.0" }, scripts[1].parameter);
         Assert.Equal(new[] { "" }, scripts[2].parameter);
+        Assert.Equal("Func", Assert.Single(MyTools.ParseScript("{Func(1)")).functionName);
 
         Component star = new GameObject("Star").AddComponent<Star>();
         Assert.True(star.IsSameOrSubclassOf<PoolObject>());
