@@ -26,10 +26,10 @@ public class Global : SimpleModel<Global>
 
 			// Sprite names must be unique, or Add throws on a duplicate name.
 			Sprite[] sprites = UnityEngine.Resources.LoadAll<Sprite>("Icon");
-			Dictionary<string, int> temp_dict = new Dictionary<string, int>();
+			Dictionary<string, int> spriteIndexDict = new Dictionary<string, int>();
 			for(int i = 0;i < sprites.Length;i++)
 			{
-				temp_dict.Add(sprites[i].name, i);
+				spriteIndexDict.Add(sprites[i].name, i);
 			}
 
 			MyIO.Csv.ReadLocalCsv("Config/ItemConfig", (Dictionary<string, string> kv) => 
@@ -41,9 +41,9 @@ public class Global : SimpleModel<Global>
 				itemData.money = int.Parse(kv["Money"]);
 				// An item without a matching sprite keeps a null sprite and is shown by its id
 				// text instead.
-				if (temp_dict.ContainsKey(id))
+				if (spriteIndexDict.ContainsKey(id))
 				{
-					int index = temp_dict[id];
+					int index = spriteIndexDict[id];
 					if (index >= 0 && index < sprites.Length)
 					{
 						itemData.sprite = sprites[index];

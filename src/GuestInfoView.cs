@@ -186,12 +186,12 @@ public class GuestInfoView : MonoBehaviour
 		Message.Broadcast("GameStart");
 	}
 	
-	public void Switch(int index)
+	public void Switch(int id)
 	{
-		GuestButton button = GetInfo(index);
+		GuestButton button = GetInfo(id);
 		if(button != null)
 		{
-			this.id = index;
+			this.id = id;
 			Redraw();
 		}
 	}
@@ -547,7 +547,7 @@ public class GuestInfoView : MonoBehaviour
 	{
 		GuestInfo info = new GuestInfo();
 		// Level diff is a string of digits; one is picked at random as the guest difficulty.
-		int level = new List<char>(SimpleModel<Global>.Instance.levelDataDict[SimpleModel<Global>.Instance.gameData.level].diff.ToCharArray()).GetRandom().ToString().ToInt();
+		int diff = new List<char>(SimpleModel<Global>.Instance.levelDataDict[SimpleModel<Global>.Instance.gameData.level].diff.ToCharArray()).GetRandom().ToString().ToInt();
 		List<int> list = new List<int>(SimpleModel<Global>.Instance.guestDataDict.Keys);
 			
 		for(int i = 0;i < guestButtonList.Count;i++)
@@ -564,27 +564,27 @@ public class GuestInfoView : MonoBehaviour
 		}
 		else
 		{
-			Dictionary<int, List<GuestData>> tempDict = new Dictionary<int, List<GuestData>>();
+			Dictionary<int, List<GuestData>> diffDict = new Dictionary<int, List<GuestData>>();
 			foreach (var item in SimpleModel<Global>.Instance.guestDataDict.Values)
 			{
-				if(!tempDict.ContainsKey(item.diff))
+				if(!diffDict.ContainsKey(item.diff))
 				{
-					tempDict.Add(item.diff, new List<GuestData>());
+					diffDict.Add(item.diff, new List<GuestData>());
 				}
 	
 				if (SimpleModel<Global>.Instance.gameData.alreadyRandom != item.id && list.Contains(item.id))
 				{
-					tempDict[item.diff].Add(item);
+					diffDict[item.diff].Add(item);
 	            }
 	        }
 
-			if(!tempDict.ContainsKey(level) || tempDict[level].Count == 0)
+			if(!diffDict.ContainsKey(diff) || diffDict[diff].Count == 0)
 			{
 				Debug.LogError("没有这个难度");
 			}
 
 			// The pool for the chosen difficulty skips the previous guest and the queued ones.
-			data = tempDict[level].GetRandom();
+			data = diffDict[diff].GetRandom();
 		}
 
 		info.data = new GuestData(data);
@@ -643,22 +643,22 @@ public class GuestInfoView : MonoBehaviour
 
 		List<string> itemGroup = new List<string>(SimpleModel<Global>.Instance.itemDataDict.Keys);	//道具组
 		List<string> historyList = new List<string>(data.历史购物ID);			//历史列表
-		List<string> tempList = new List<string>(data.真的喜欢ID);				//喜欢的物品列表
-		List<string> tempList2 = new List<string>(data.不喜欢的ID);				//不喜欢的物品列表
+		List<string> likeList = new List<string>(data.真的喜欢ID);				//喜欢的物品列表
+		List<string> unlikeList = new List<string>(data.不喜欢的ID);				//不喜欢的物品列表
 
 		// Liked and disliked items are taken out of the filler pool so they only enter through the
 		// level counts.
-		for (int i = 0; i < tempList.Count; i++)
+		for (int i = 0; i < likeList.Count; i++)
 		{
-			var tempId = tempList[i];
+			var tempId = likeList[i];
 			if (itemGroup.Contains(tempId))
 			{
 				itemGroup.Remove(tempId);
 			}
 		}
-		for (int i = 0; i < tempList2.Count; i++)
+		for (int i = 0; i < unlikeList.Count; i++)
 		{
-			var tempId = tempList2[i];
+			var tempId = unlikeList[i];
 			if (itemGroup.Contains(tempId))
 			{
 				itemGroup.Remove(tempId);
@@ -666,29 +666,29 @@ public class GuestInfoView : MonoBehaviour
 		}
 
 		//关卡需求
-		int num1 = levelData.like;
-		int num2 = levelData.unlike;
+		int likeCount = levelData.like;
+		int unlikeCount = levelData.unlike;
 		
 		char result = new List<char>(levelData.result.ToCharArray()).GetRandom();//1次随机结果
 		int id = result.ToString().ToInt();
 
 		// Counts are capped by what the guest has, e.g. like 3 with a two-item history gives 2.
-		if (num1 > historyList.Count) num1 = historyList.Count;
-		if (num2 > tempList2.Count) num2 = tempList2.Count;
+		if (likeCount > historyList.Count) likeCount = historyList.Count;
+		if (unlikeCount > unlikeList.Count) unlikeCount = unlikeList.Count;
 
 		// Only liked items that are also in the history are added here.
-		while (num1 > 0 && tempList.Count > 0)
+		while (likeCount > 0 && likeList.Count > 0)
 		{
-			var a = tempList.GetRandom();
+			var a = likeList.GetRandom();
 			if (a != null)
 			{
-				tempList.Remove(a);
-				if(num1 > 0)
+				likeList.Remove(a);
+				if(likeCount > 0)
 				{
 					if (historyList.Contains(a))
 					{
 						list.Add(a);
-						num1--;
+						likeCount--;
 					}
 				}
 				else
@@ -696,22 +696,22 @@ public class GuestInfoView : MonoBehaviour
 					if (!historyList.Contains(a))
 					{
 						list.Add(a);
-						num1--;
+						likeCount--;
 					}
 				}
 			}
 		}
-		if (num1 > 0)
+		if (likeCount > 0)
 		{
 			Debug.Log("ddd");
 		}
 
-		for (int i = 0; i < num2; i++)
+		for (int i = 0; i < unlikeCount; i++)
 		{
-			var a = tempList2.GetRandom();
+			var a = unlikeList.GetRandom();
 			if (a != null)
 			{
-				tempList2.Remove(a);
+				unlikeList.Remove(a);
 				list.Add(a);
 			}
 		}
