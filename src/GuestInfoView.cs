@@ -165,11 +165,9 @@ public class GuestInfoView : MonoBehaviour
 
 	public void ResortButton()
 	{
-		int index = 0;
 		for(int i = 0;i < guestButtonList.Count;i++)
 		{
 			guestButtonList[i].SetIndex(this.id, i);
-			index++;
 		}
 	}
 
@@ -359,7 +357,6 @@ public class GuestInfoView : MonoBehaviour
 			{
 				// The picks are charged in slot order, so an earlier buy can leave too little for
 				// a later liked item.
-				SimpleModel<Global>.Instance.itemDataDict.ContainsKey(itemId);
 				int money = SimpleModel<Global>.Instance.itemDataDict[itemId].money;
 				if(data.HasLike(itemId))
 				{
@@ -432,12 +429,10 @@ public class GuestInfoView : MonoBehaviour
             return;
         }
 
-		total = 0;
 		int settleIndex = 0;
 
 		for (int i = 0;i < result.state.Length;i++)
 		{
-			var item = 猜你喜欢图标列表[i];			//被点击的按钮
 			var state = result.state[i];			//被点击的产品状态
 
 			int _index = settleIndex;
@@ -670,7 +665,6 @@ public class GuestInfoView : MonoBehaviour
 		int unlikeCount = levelData.unlike;
 		
 		char result = new List<char>(levelData.result.ToCharArray()).GetRandom();//1次随机结果
-		int id = result.ToString().ToInt();
 
 		// Counts are capped by what the guest has, e.g. like 3 with a two-item history gives 2.
 		if (likeCount > historyList.Count) likeCount = historyList.Count;

@@ -27,7 +27,7 @@ public class Star : PoolObject
                 return;
             }
             GameManager.Instance.WaitFor(Random.Range(0f, 0.3f),()=> {
-                tw=rect.transform.DOMove(target.position, 0.5f).SetEase(Ease.InBack).OnComplete(()=> {
+                tw=rect.DOMove(target.position, 0.5f).SetEase(Ease.InBack).OnComplete(()=> {
                     // A point is added only when the tween completes; a tween killed in OnDespawn
                     // adds nothing.
                     Global.Instance.gameData.score++;
