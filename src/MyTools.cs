@@ -30,8 +30,7 @@ public class MyTools
         FileStream fileStream = File.Open(path, FileMode.Open);
         byte[] bytes_file = new byte[fileStream.Length];
         int count = fileStream.ReadAtLeast(bytes_file, bytes_file.Length, false);
-        // Only the count bytes actually read are decoded, so the unused tail of the buffer adds no
-        // characters.
+        // The buffer is sized to the file, so the whole file is read and decoded.
         string txtStr = Encoding.UTF8.GetString(bytes_file, 0, count);
         fileStream.Close();
         list = GetData(filepath, txtStr);
